@@ -1,0 +1,23 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test runs on a freshly built scene, with its own save folder.</summary>
+public abstract class BM_TestScene
+{
+	protected BM_TestScene(string scene)
+	{
+		Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
+		google.bTestOffline = false;
+		IAPManager.bTestPaid = false;
+		BM_Host.Load(scene);
+		Host.TakeLog();
+	}
+
+	protected static BM_cAppController App { get { return MonoSingleton<BM_cAppController>.Instance; } }
+	protected static T Get<T>(string name) { return Host.Find(name).GetComponent<T>(); }
+	protected static bool Active(string name) { return Host.Find(name).activeInHierarchy; }
+	protected static bool Logged(string text) { return Host.TakeLog().Exists(l => l.Contains(text)); }
+}
