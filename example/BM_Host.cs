@@ -11,6 +11,7 @@ public static class BM_Host
 	public static void Load(string scene)
 	{
 		Host.Reset();
+		UnityEngine.Random.InitState(1);
 		Host.SceneBuilder = Build;
 		Build(scene);
 		Host.Frames(1);
@@ -48,7 +49,7 @@ public static class BM_Host
 
 	static readonly Dictionary<string, int> s_dicArgs = new Dictionary<string, int> {
 		{ "lobby", 0 }, { "ingame", 0 }, { "click", 1 }, { "back", 0 }, { "frames", 1 }, { "show", 0 },
-		{ "daily", 1 }, { "flygem", 0 }, { "touch", 2 }, { "move", 4 }, { "item", 1 },
+		{ "daily", 1 }, { "flygem", 0 }, { "touch", 2 }, { "move", 4 }, { "item", 1 }, { "play", 1 }, { "change", 3 },
 	};
 
 	/// <summary>Runs the steps in the words given, printing one line per step.</summary>
@@ -75,7 +76,7 @@ public static class BM_Host
 		switch (cmd)
 		{
 			case "lobby": Load("0_Lobby"); break;
-			case "ingame": Load("0_InGame"); break;
+			case "ingame": Load("0_InGame"); BM_InGameScene.Settle(); break;
 			case "click": Click(a[0]); break;
 			case "back": Back(); break;
 			case "frames": Host.Frames(int.Parse(a[0])); break;

@@ -32,5 +32,8 @@ public static class BM_Walk
 		"click Item2 click Button_Reward click Button_Shop click Button_ShopClose " +
 		"click Button_Switch click Button_Switch " +
 		"daily 0 back daily 1 back daily 2 back " +
-		"click PVPCard flygem";
+		"click PVPCard flygem " +
+		"ingame show move 0 5 1 5 move 5 1 5 2 move 1 3 1 4 touch 9 2 frames 30 " +
+		"item 0 item 0 item 0 touch 1 5 frames 120 item 1 touch 7 3 frames 60 show " +
+		"frames 300 change 3 3 22 play 20 show";
 }

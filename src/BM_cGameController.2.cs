@@ -13,6 +13,8 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
             // Set when a tile's spin finishes on the winning image during this pass; only then are
             // the groups re-checked for completion below.
             bool bCheck = false;
+            // The slots that complete in this pass.
+            bool[] abDone = new bool[m_lSlotMachineInfo.Count];
 
             _sSlotMachineInfo sSlotInfo;
             for(int i = 0; i < m_lSlotMachineInfo.Count; i++) {
@@ -66,6 +68,7 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
                             sSlotInfo.goSlotMachineEfObj.SetActive(true);
 
                             bCheck = true;
+                            abDone[i] = true;
                         }
                     }
                 }
@@ -113,6 +116,7 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
                 // checked.
                 for(int i = 1; i <= m_iSlotMachineMaxIdxCnt; i++) {
                     int iValue = 0;
+                    bool bNewDone = false;
                     for(int j = 0; j < m_lSlotMachineInfo.Count; j++) {
                         _sSlotMachineInfo sTemp = m_lSlotMachineInfo[j];
                         // iValue records the group state: 0 means no counted member, 1 means at
@@ -136,14 +140,14 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
                         }
                         else {
                             iValue = 2;
+                            if(abDone[j]) bNewDone = true;
                             // Remembers which group is rewarded, using a 0-based mission index.
                             m_iUIMissionChkCnt = m_lSlotMachineInfo[j].iSlotMachineIndex - 1;
                         }
                     }
-                    // A group is awarded once per completion tick. A group that stays complete is
-                    // awarded again on any later tick where another slot completes, since nothing
-                    // here marks it as paid.
-                    if(iValue == 2) {
+                    // A group is awarded once: on the pass where one of its own counted slots
+                    // completes and leaves none of them incomplete.
+                    if(iValue == 2 && bNewDone) {
                         // Flat score for each completed group.
                         BM_SetPlayScore(1500);
 
@@ -509,8 +513,8 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
     }
 
     /// <summary>
-    /// The second and third parameters are overwritten from the arrow's stored ix/iy, so the values
-    /// passed in are never used.
+    /// Points the arrow along its direction and sends it from the tile passed in (row nTarIdx2,
+    /// column nTarIdx1): its start tile at launch, or the tile where it turns.
     /// </summary>
     private void BM_SetMovingArrow(int i, int nTarIdx2, int nTarIdx1) {
         MonoSingleton<BM_cAppController>.Instance.BM_PlaySoundEf(36);
@@ -530,9 +534,6 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
         }
 
         sArrowInfo.bStart = true;
-
-        nTarIdx1 = sArrowInfo.ix;
-        nTarIdx2 = sArrowInfo.iy;
 
         // The tween is added on first use and reused after that. Each turn restarts it from the
         // current position.
@@ -564,8 +565,8 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
             tween.to = to;
         }
         else {
-            // When the arrow turns, the new path starts from where it is now. The target, however,
-            // is measured from the stored ix/iy tile, which only pipes update.
+            // When the arrow turns, the new path starts from where it is now, and the target is
+            // measured from the turn tile.
             tween.SetStartToCurrentValue();
             tween.ResetToBeginning();
             tween.duration = 3.0f;

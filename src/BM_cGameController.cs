@@ -111,21 +111,21 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
 			return true;
 		}
 		
-		// This busy-state group only blocks touch when the player is also out of time (time
-		// attack) or out of moves. While moves or time remain, a busy board falls through to the
-		// remaining checks.
+		// A busy board refuses touch, and so does a board with no moves (or, in time attack, no
+		// time) left.
 		if (bPlayGame != true || iGameEnd > 0 || m_bUsingCharSkill || m_bMovingMap == true || 
 			bSpawnStop == true || 
 			m_lUsingCharOrder.Count > 0 || bChkAutoMoveCookie != false || bShowtimeMatching != false || bShowtimePlay != false || lMovingCookie.size > 0) {
-			if (m_bTimeAttack) {
-				if (m_fConceptTime <= 0f) {
-					return true;
-				}
+			return true;
+		}
+		if (m_bTimeAttack) {
+			if (m_fConceptTime <= 0f) {
+				return true;
 			}
-			else {
-				if (m_iMoveCnt <= 0) {
-					return true;
-				}
+		}
+		else {
+			if (m_iMoveCnt <= 0) {
+				return true;
 			}
 		}
 		if (m_bPlayStartDontTouch) {
