@@ -397,13 +397,14 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
 			return;
 		}
 		
-		// A piece that belongs to a completed root cannot be turned. The root index stored on the
-		// tile is 1-based, and 0 means it belongs to no root.
+		// A piece that belongs to a completed root cannot be turned; the tile's layer 3 piece is
+		// still checked on its own. The root index stored on the tile is 1-based, and 0 means it
+		// belongs to no root.
 		if (m_asTile[iTileY, iTileX].i4B_123 >= 201 && m_asTile[iTileY, iTileX].i4B_123 <= 212) {
 			bool bResult = false;
 			if (m_asTile[iTileY, iTileX].iD4_12 > 0 && m_asTile[iTileY, iTileX].iD4_8 == 0) {
 				if (m_PuzzleRootManager[m_asTile[iTileY, iTileX].iD4_12 -1].bPRManagerComplete) {
-					return;
+					bResult = true;
 				}
 			}
 			

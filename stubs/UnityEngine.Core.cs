@@ -36,11 +36,10 @@ namespace UnityEngine
 			else obj.m_bDestroyed = true;
 		}
 
+		/// <summary>Copies a GameObject (the only kind the scripts instantiate).</summary>
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			if (original is GameObject) return (T)(Object)((GameObject)(Object)original).Clone(null);
-			Component c = (Component)(Object)original;
-			return (T)(Object)c.gameObject.Clone(null).GetComponent(c.GetType());
+			return (T)(Object)((GameObject)(Object)original).Clone(null);
 		}
 
 		public static T FindObjectOfType<T>() where T : Object
@@ -222,11 +221,6 @@ namespace UnityEngine
 		{
 			foreach (Component c in m_lComponents) if (c is T) return (T)(object)c;
 			return default(T);
-		}
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in m_lComponents) if (type.IsInstanceOfType(c)) return c;
-			return null;
 		}
 
 		public T[] GetComponentsInChildren<T>()

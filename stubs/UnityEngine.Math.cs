@@ -113,7 +113,6 @@ namespace UnityEngine
 		static System.Random s_rnd = new System.Random(0);
 		public static void InitState(int seed) { s_rnd = new System.Random(seed); }
 		public static int Range(int minInclusive, int maxExclusive) { return maxExclusive <= minInclusive ? minInclusive : s_rnd.Next(minInclusive, maxExclusive); }
-		public static float Range(float minInclusive, float maxInclusive) { return minInclusive + (float)s_rnd.NextDouble() * (maxInclusive - minInclusive); }
 	}
 
 	public static class Time
