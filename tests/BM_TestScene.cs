@@ -17,6 +17,8 @@ public abstract class BM_TestScene
 	}
 
 	protected static BM_cAppController App { get { return MonoSingleton<BM_cAppController>.Instance; } }
+	protected static BM_cGameController G { get { return MonoSingleton<BM_cGameController>.Instance; } }
+	protected static BM_cUI_Ingame UI { get { return MonoSingleton<BM_cUI_Ingame>.Instance; } }
 	protected static T Get<T>(string name) { return Host.Find(name).GetComponent<T>(); }
 	protected static bool Active(string name) { return Host.Find(name).activeInHierarchy; }
 	protected static bool Logged(string text) { return Host.TakeLog().Exists(l => l.Contains(text)); }

@@ -8,7 +8,6 @@ public class GimmickTests : BM_TestScene
 {
 	public GimmickTests() : base("0_InGame") { BM_InGameScene.Settle(); }
 
-	static BM_cGameController G { get { return MonoSingleton<BM_cGameController>.Instance; } }
 	static BM_cGameController._sPuzzleRootManager Root(int i) { return G.m_PuzzleRootManager[i]; }
 	static BM_cGameController._sSlotMachineInfo Slot(int i) { return G.m_lSlotMachineInfo[i]; }
 	static BM_cGameController._sArrowInfo Arrow { get { return G.m_lArrowInfo[0]; } }

@@ -8,8 +8,6 @@ public class InGameTests : BM_TestScene
 {
 	public InGameTests() : base("0_InGame") { BM_InGameScene.Settle(); }
 
-	static BM_cGameController G { get { return MonoSingleton<BM_cGameController>.Instance; } }
-	static BM_cUI_Ingame UI { get { return MonoSingleton<BM_cUI_Ingame>.Instance; } }
 	static BM_cCookie At(int y, int x) { return G.m_acCookie[y, x]; }
 	static int Kind(int y, int x) { return At(y, x) == null ? 0 : (int)At(y, x).eMyKind; }
 
