@@ -5,7 +5,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>Each test runs on a freshly built scene, with its own save folder.</summary>
-public abstract class BM_TestScene
+public abstract class BM_TestScene : System.IDisposable
 {
 	protected BM_TestScene(string scene)
 	{
@@ -14,6 +14,12 @@ public abstract class BM_TestScene
 		IAPManager.bTestPaid = false;
 		BM_Host.Load(scene);
 		Host.TakeLog();
+	}
+
+	public void Dispose()
+	{
+		Host.Reset();
+		Directory.Delete(Application.persistentDataPath, true);
 	}
 
 	protected static BM_cAppController App { get { return MonoSingleton<BM_cAppController>.Instance; } }
