@@ -20,8 +20,6 @@ public class BM_cUI_Ingame : MonoSingleton<BM_cUI_Ingame> {
 	public Vector3[] arrv3MissionSlot;
 
 	public bool bOpenItemPopup;
-	// The item the buy popup is open for: 0 single, 1 cross.
-	public int iBuyItemIndex;
 
 	void Start()
 	{
@@ -51,7 +49,6 @@ public class BM_cUI_Ingame : MonoSingleton<BM_cUI_Ingame> {
 
 	public void OpenItemBuyPopup(int iIndex)
 	{
-		iBuyItemIndex = iIndex;
 		goItemBuyPopup.SetActive(true);
 		bOpenItemPopup = true;
 	}

@@ -39,7 +39,7 @@ namespace UnityEngine
 		/// <summary>Copies a GameObject (the only kind the scripts instantiate).</summary>
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			return (T)(Object)((GameObject)(Object)original).Clone(null);
+			return (T)(Object)((GameObject)(Object)original).Clone();
 		}
 
 		public static T FindObjectOfType<T>() where T : Object
@@ -194,7 +194,6 @@ namespace UnityEngine
 		public int layer;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -308,12 +307,12 @@ namespace UnityEngine
 
 		/// <summary>Unity's Instantiate: copies the object, its children and components; fields
 		/// that point inside the copied hierarchy are pointed at the copies.</summary>
-		internal GameObject Clone(Transform parent)
+		internal GameObject Clone()
 		{
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			bool bLoading = Host.s_bLoading;
 			Host.s_bLoading = true;
-			GameObject go = CloneTree(parent, map, true);
+			GameObject go = CloneTree(null, map, true);
 			foreach (Object o in map.Values) if (o is Component) RemapFields((Component)o, map);
 			Host.s_bLoading = bLoading;
 			if (go.activeInHierarchy && !bLoading) go.Activate(true);
