@@ -24,6 +24,7 @@ public static class BM_InGameScene
 			u.lbSingleItemCount = Label("Label_SingleItem", goUI.transform);
 			u.lbCrossItemCount = Label("Label_CrossItem", goUI.transform);
 			u.goItemBuyPopup = Go("Popup_ItemBuy", goUI.transform, false);
+			CallButton("Button_ItemBuyClose", u.goItemBuyPopup.transform, u.CloseItemBuyPopup);
 			u.goCountdownPopup = Go("Popup_Countdown", goUI.transform, false);
 			u.goMissionReady = Go("MissionReady", goUI.transform, false);
 			u.trIngameEvent = trEvent;

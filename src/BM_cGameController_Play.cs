@@ -28,14 +28,15 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
 
 	/// <summary>
 	/// Every masked cookie of the 5x5 mask centred on (iIdxY, iIdxX) dies, except that codes 6, 5,
-	/// 4 and 3 turn the base cookie into a rainbow, its colour's bomb, line X or line Y.
+	/// 4 and 3 turn the base cookie into a rainbow, its colour's bomb, line X or line Y. A base
+	/// that is already special dies with the rest.
 	/// </summary>
 	void Process_Matching(int iIdxY, int iIdxX, int iMatchCode, bool[,] abMask)
 	{
 		BM_cCookie cBase = m_acCookie[iIdxY, iIdxX];
 		int iColor = (int)GetCookieColor(cBase.eMyKind);
 		BM_eCookieKind eNewKind = BM_eCookieKind.eNONE;
-		switch (iMatchCode) {
+		switch (GetCookieSpecialType(cBase.eMyKind) == BM_eMatchingItemKind.eNONE ? iMatchCode : 0) {
 		case 6: eNewKind = BM_eCookieKind.eRAINBOW; break;
 		case 5: eNewKind = (BM_eCookieKind)(iColor + 21); break;
 		case 4: eNewKind = (BM_eCookieKind)(iColor + 7); break;

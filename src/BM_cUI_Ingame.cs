@@ -51,6 +51,14 @@ public class BM_cUI_Ingame : MonoSingleton<BM_cUI_Ingame> {
 	{
 		goItemBuyPopup.SetActive(true);
 		bOpenItemPopup = true;
+		MonoSingleton<BM_cAppController>.Instance.lMsgBox.Add(goItemBuyPopup);
+	}
+
+	public void CloseItemBuyPopup()
+	{
+		goItemBuyPopup.SetActive(false);
+		MonoSingleton<BM_cAppController>.Instance.lMsgBox.Remove(goItemBuyPopup);
+		bOpenItemPopup = false;
 	}
 
 	public void BM_CallCountdownPopup()

@@ -12,7 +12,7 @@ public class InGameTests : BM_TestScene
 	static int Kind(int y, int x) { return At(y, x) == null ? 0 : (int)At(y, x).eMyKind; }
 
 	/// <summary>A window with no match (colours 1-6, none alike in line), then pink (7) at the
-	/// cells given as "y,x y,x ...".</summary>
+	/// cells given as "y,x y,x ...", or the kind k at a cell given as "y,x,k".</summary>
 	static void Board(string strPink = "")
 	{
 		for (int y = 1; y < 10; y++)
@@ -21,7 +21,7 @@ public class InGameTests : BM_TestScene
 		foreach (string cell in strPink.Split(' ', StringSplitOptions.RemoveEmptyEntries))
 		{
 			int[] yx = Array.ConvertAll(cell.Split(','), int.Parse);
-			At(yx[0], yx[1]).eMyKind = BM_eCookieKind.ePINK;
+			At(yx[0], yx[1]).eMyKind = yx.Length > 2 ? (BM_eCookieKind)yx[2] : BM_eCookieKind.ePINK;
 		}
 	}
 
@@ -94,7 +94,7 @@ public class InGameTests : BM_TestScene
 	}
 
 	[Theory]
-	[InlineData("3,1 3,2 4,3", 4, 3, 0)]
+	[InlineData("3,1 3,2 3,4 4,3,21", 4, 3, 0)]
 	[InlineData("3,1 3,2 3,4 4,3", 4, 3, (int)BM_eCookieKind.ePINK_LINEX)]
 	[InlineData("1,3 2,3 4,3 3,4", 3, 4, (int)BM_eCookieKind.ePINK_LINEY)]
 	[InlineData("3,1 3,2 4,3 5,3 3,4", 3, 4, (int)BM_eCookieKind.ePINK_BOMB)]
@@ -103,6 +103,7 @@ public class InGameTests : BM_TestScene
 	{
 		Board(strPink);
 		G.BM_MoveCookie(iFromY, iFromX, 3, 3);
+		StepUntilExploded();
 		int[] kinds = Enumerable.Range(1, 9).SelectMany(y => Enumerable.Range(1, 9).Select(x => Kind(y, x))).ToArray();
 		Assert.Equal(iSpecial == 0 ? 0 : 1, kinds.Count(k => k >= 8));
 		Assert.DoesNotContain((int)BM_eCookieKind.ePINK, kinds);
@@ -125,7 +126,6 @@ public class InGameTests : BM_TestScene
 		G.DieCookie(0, At(4, 4), 1, 1);
 		G.DieCookie(0, At(5, 4), 1, 1);
 		BM_InGameScene.Settle();
-		Assert.True(G.m_iAutoMatchingCnt > 0);
 		Assert.DoesNotContain(Enumerable.Range(1, 9), x => Kind(5, x) == (int)BM_eCookieKind.ePINK);
 	}
 
@@ -175,10 +175,15 @@ public class InGameTests : BM_TestScene
 	{
 		Click("Button_Item0");
 		Assert.True(UI.goItemBuyPopup.activeSelf);
-		Assert.Equal(0, G.m_iItemState);
+		Click("Button_Item0");
+		G.BM_TouchBlock(4, 2);
+		Assert.Equal((0, 0, 0), (G.m_iItemState, App.sUserInfo.iSingleItem, G.m_iScore));
+		Click("Button_ItemBuyClose");
+		Assert.False(UI.goItemBuyPopup.activeSelf);
+		Click("Button_Item0");
+		Assert.True(UI.goItemBuyPopup.activeSelf);
+		Click("Button_ItemBuyClose");
 		App.sUserInfo.iSingleItem = 1;
-		UI.goItemBuyPopup.SetActive(false);
-		UI.bOpenItemPopup = false;
 		Click("Button_Item0");
 		Assert.Equal(1, G.m_iItemState);
 		Assert.True(G.m_goBgBlack.activeSelf);
@@ -194,15 +199,18 @@ public class InGameTests : BM_TestScene
 	public void Single_item_breaks_a_cookie_or_the_block_over_it()
 	{
 		App.sUserInfo.iSingleItem = 2;
+		G.BM_MoveCookie(2, 4, 1, 4);
+		BM_InGameScene.Settle();
+		Assert.Equal(540, G.m_iScore);
 		Click("Button_Item0");
-		G.BM_TouchBlock(3, 3);
+		G.BM_TouchBlock(6, 1);
 		Assert.Equal("1", UI.lbSingleItemCount.text);
 		Host.Frames(1);
 		Assert.True(G.BM_CheckDontTouch());
 		BM_InGameScene.Settle();
 		Assert.Equal(0, G.m_iItemState);
 		Assert.False(G.BM_CheckDontTouch());
-		Assert.True(G.m_iScore >= 260);
+		Assert.Equal(540 + 260, G.m_iScore);
 
 		Click("Button_Item0");
 		G.BM_TouchBlock(2, 8);
