@@ -6,16 +6,16 @@ using System.Collections.Generic;
 /// </summary>
 public class BM_ImagePopup : MonoBehaviour {
 
-	public List<GameObject> lGoItems = new List<GameObject>();
-	public System.Action OnClickItem;
-	public int iButtonValue;
-	public GameObject goViewState;
+    public List<GameObject> lGoItems = new List<GameObject>();
+    public System.Action OnClickItem;
+    public int iButtonValue;
+    public GameObject goViewState;
 
-	public void OnItemClick()
-	{
-		if (OnClickItem != null)
-		{
-			OnClickItem();
-		}
-	}
+    public void OnItemClick()
+    {
+        if (OnClickItem != null)
+        {
+            OnClickItem();
+        }
+    }
 }

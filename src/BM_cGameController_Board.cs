@@ -220,8 +220,12 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
 	}
 
 	/// <summary>
-	/// Reads the map text (see GAPS.md for its lines): the tiles, pipes, roots, slots, arrows and
-	/// mirrors go into their fields, the cookie kinds to place into aiKind. Returns the moves.
+	/// Reads the map text: the tiles, pipes, roots, slots, arrows and mirrors go into their fields,
+	/// the cookie kinds to place into aiKind. Returns the moves. A line a word and its numbers:
+	/// "size W H windowX windowY moves"; "dir", then H rows of W tile values (iD1_2, 0 no tile);
+	/// "kind", then H rows of W cookie kinds (0 none); "tile X Y field=value ..." (i4B_123, i6B_123,
+	/// i6B_45, iD4_12, iD4_8, iD5_12); "pipe N inX inY inDir outX outY outDir"; "root N startX
+	/// startY startDir"; "slot X Y type group img,img,..."; "arrow X Y dir"; "mirror X Y dir".
 	/// </summary>
 	int BM_LoadMap(string strMap, out int[,] aiKind)
 	{

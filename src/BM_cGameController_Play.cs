@@ -567,27 +567,27 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
 		}
 	}
 
-	// The first commit holds no rule or data for the boss.
+	// No rule or data for the boss yet.
 	void BM_Process_Boss()
 	{
 	}
 
-	// The first commit holds no rule or data for the mix duck.
+	// No rule or data for the mix duck yet.
 	void BM_Process_MixDuck()
 	{
 	}
 
-	// The first commit holds no rule or data for the boss's auto-move.
+	// No rule or data for the boss's auto-move yet.
 	void BM_Process_BossAutoMove()
 	{
 	}
 
-	// The first commit holds no rule or data for the character boss skill.
+	// No rule or data for the character boss skill yet.
 	void BM_ProcessCharBossSkill()
 	{
 	}
 
-	// The first commit holds no rule or data for showing the tile directions.
+	// No rule or data for showing the tile directions yet.
 	void Process_CheckShowTileDir()
 	{
 	}

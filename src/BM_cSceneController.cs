@@ -6,15 +6,15 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class BM_cSceneController : MonoSingleton<BM_cSceneController> {
 
-	public enum BM_eSceneState
-	{
-		eLOBBY,
-		eINGAME,
-	}
+    public enum BM_eSceneState
+    {
+        eLOBBY,
+        eINGAME,
+    }
 
-	public void BM_GoLoading(BM_eSceneState eState, bool bLoading)
-	{
-		MonoSingleton<BM_cAppController>.Instance.bLoadingScene = bLoading;
-		SceneManager.LoadScene(eState == BM_eSceneState.eLOBBY ? "0_Lobby" : "0_InGame");
-	}
+    public void BM_GoLoading(BM_eSceneState eState, bool bLoading)
+    {
+        MonoSingleton<BM_cAppController>.Instance.bLoadingScene = bLoading;
+        SceneManager.LoadScene(eState == BM_eSceneState.eLOBBY ? "0_Lobby" : "0_InGame");
+    }
 }

@@ -5,18 +5,18 @@ using UnityEngine;
 /// </summary>
 public class BM_cSettingUI : BM_cUIBase {
 
-	public GameObject goPanel;
-	public GameObject goHelpScreen;
+    public GameObject goPanel;
+    public GameObject goHelpScreen;
 
-	public void BTN_HELPSCREENOPEN()
-	{
-		goPanel.SetActive(false);
-		goHelpScreen.SetActive(true);
-	}
+    public void BTN_HELPSCREENOPEN()
+    {
+        goPanel.SetActive(false);
+        goHelpScreen.SetActive(true);
+    }
 
-	public void BTN_HELPSCREENCLOSE()
-	{
-		goHelpScreen.SetActive(false);
-		goPanel.SetActive(true);
-	}
+    public void BTN_HELPSCREENCLOSE()
+    {
+        goHelpScreen.SetActive(false);
+        goPanel.SetActive(true);
+    }
 }

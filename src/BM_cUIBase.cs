@@ -6,13 +6,13 @@ using System.Collections;
 /// </summary>
 public class BM_cUIBase : MonoBehaviour {
 
-	private const string CLOSE_ANIM = "UI_Close";
+    private const string CLOSE_ANIM = "UI_Close";
 
-	public IEnumerator closeWindow()
-	{
-		Animation anim = GetComponent<Animation>();
-		anim.Play(CLOSE_ANIM);
-		yield return new WaitForSeconds(anim[CLOSE_ANIM].clip.length);
-		gameObject.SetActive(false);
-	}
+    public IEnumerator closeWindow()
+    {
+        Animation anim = GetComponent<Animation>();
+        anim.Play(CLOSE_ANIM);
+        yield return new WaitForSeconds(anim[CLOSE_ANIM].clip.length);
+        gameObject.SetActive(false);
+    }
 }

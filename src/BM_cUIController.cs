@@ -2,9 +2,9 @@ using UnityEngine;
 
 public enum BM_eWindowMode
 {
-	eNONE,
-	eSETTING,
-	eSHOP,
+    eNONE,
+    eSETTING,
+    eSHOP,
 }
 
 /// <summary>
@@ -12,7 +12,7 @@ public enum BM_eWindowMode
 /// </summary>
 public class BM_cUIController : MonoSingleton<BM_cUIController> {
 
-	public GameObject goModalBG;
-	public BM_eWindowMode eCurrentMode;
-	public BM_cUIBase cShopUI;
+    public GameObject goModalBG;
+    public BM_eWindowMode eCurrentMode;
+    public BM_cUIBase cShopUI;
 }

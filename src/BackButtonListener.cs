@@ -5,18 +5,18 @@ using UnityEngine;
 /// </summary>
 public class BackButtonListener : MonoBehaviour {
 
-	private System.Action m_OnBack;
+    private System.Action m_OnBack;
 
-	public void Open(System.Action onBack)
-	{
-		m_OnBack = onBack;
-	}
+    public void Open(System.Action onBack)
+    {
+        m_OnBack = onBack;
+    }
 
-	void Update()
-	{
-		if (Input.GetKeyDown(KeyCode.Escape) && m_OnBack != null)
-		{
-			m_OnBack();
-		}
-	}
+    void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.Escape) && m_OnBack != null)
+        {
+            m_OnBack();
+        }
+    }
 }

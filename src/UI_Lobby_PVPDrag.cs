@@ -5,10 +5,10 @@ using UnityEngine;
 /// </summary>
 public class UI_Lobby_PVPDrag : MonoBehaviour {
 
-	public GameObject goMatchUI;
+    public GameObject goMatchUI;
 
-	public void ShowMatchUI()
-	{
-		goMatchUI.SetActive(true);
-	}
+    public void ShowMatchUI()
+    {
+        goMatchUI.SetActive(true);
+    }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's object model (UnityEngine.Object, GameObject, Component,
-// Transform, Behaviour, MonoBehaviour with its messages and coroutines) and for the host's frame
+// Behaviour, MonoBehaviour with its messages and coroutines) and for the host's frame
 // loop (Host). Unity itself is not rebuilt here: this is the plain part of it that the game's
 // scripts call, with Unity's names and rules, so the scripts can run in a console program.
 using System;
@@ -26,7 +26,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return o != null; }
 		public override bool Equals(object o) { return o is Object && this == (Object)o; }
 		public override int GetHashCode() { return base.GetHashCode(); }
-		public override string ToString() { return name; }
 
 		public static void Destroy(Object obj)
 		{
@@ -205,7 +204,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return m_tr; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return m_bActiveSelf; } }
 		public bool activeInHierarchy
 		{
@@ -305,24 +303,20 @@ namespace UnityEngine
 			Host.s_lObjects.Remove(this);
 		}
 
-		/// <summary>Unity's Instantiate: copies the object, its children and components; fields
-		/// that point inside the copied hierarchy are pointed at the copies.</summary>
+		/// <summary>Unity's Instantiate: copies the object, its children and components.</summary>
 		internal GameObject Clone()
 		{
-			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			bool bLoading = Host.s_bLoading;
 			Host.s_bLoading = true;
-			GameObject go = CloneTree(null, map, true);
-			foreach (Object o in map.Values) if (o is Component) RemapFields((Component)o, map);
+			GameObject go = CloneTree(null, true);
 			Host.s_bLoading = bLoading;
 			if (go.activeInHierarchy && !bLoading) go.Activate(true);
 			return go;
 		}
 
-		GameObject CloneTree(Transform parent, Dictionary<Object, Object> map, bool bRoot)
+		GameObject CloneTree(Transform parent, bool bRoot)
 		{
 			GameObject go = new GameObject(bRoot ? name + "(Clone)" : name);
-			map[this] = go;
 			go.layer = layer;
 			go.tag = tag;
 			go.m_bActiveSelf = m_bActiveSelf;
@@ -330,7 +324,6 @@ namespace UnityEngine
 			go.transform.m_qLocalRotation = m_tr.m_qLocalRotation;
 			go.transform.m_v3LocalScale = m_tr.m_v3LocalScale;
 			go.transform.parent = parent;
-			map[m_tr] = go.transform;
 			foreach (Component c in m_lComponents)
 			{
 				if (c is Transform) continue;
@@ -346,24 +339,9 @@ namespace UnityEngine
 				}
 				if (copy is Renderer && ((Renderer)c).m_material != null) ((Renderer)copy).m_material = new Material();
 				go.m_lComponents.Add(copy);
-				map[c] = copy;
 			}
-			foreach (Transform ch in m_tr.m_lChildren) ch.gameObject.CloneTree(go.transform, map, false);
+			foreach (Transform ch in m_tr.m_lChildren) ch.gameObject.CloneTree(go.transform, false);
 			return go;
-		}
-
-		static void RemapFields(Component c, Dictionary<Object, Object> map)
-		{
-			for (Type t = c.GetType(); t != typeof(Component) && t != null; t = t.BaseType)
-			{
-				foreach (FieldInfo fi in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (!typeof(Object).IsAssignableFrom(fi.FieldType)) continue;
-					Object v = fi.GetValue(c) as Object;
-					Object mapped;
-					if (!ReferenceEquals(v, null) && map.TryGetValue(v, out mapped)) fi.SetValue(c, mapped);
-				}
-			}
 		}
 	}
 

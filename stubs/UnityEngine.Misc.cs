@@ -180,11 +180,8 @@ namespace UnityEngine
 	/// <summary>No sound device here: the source remembers the clips it played.</summary>
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
-		public bool loop;
 		public List<AudioClip> lPlayed = new List<AudioClip>();
 		public void PlayOneShot(AudioClip clip) { lPlayed.Add(clip); }
-		public void Play() { lPlayed.Add(clip); }
 	}
 }
 

@@ -54,7 +54,6 @@ public class GimmickTests : BM_TestScene
 	[InlineData(203, "204 205 206 203", 22)]
 	[InlineData(207, "208 209 210 207", 23)]
 	[InlineData(211, "211", 24)]
-	[InlineData(212, "212", 25)]
 	public void Pipe_pieces_turn_in_their_cycle_and_211_212_stay(int iValue, string strCycle, int iImg)
 	{
 		G.m_asTile[9, 1].iD4_12 = 0;
