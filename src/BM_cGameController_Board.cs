@@ -751,12 +751,15 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
 		}
 
 		bChkAutoMoveCookie = bMoved || lMovingCookie.size > 0;
-		// At rest the chain ends, so the next match or item scores from the first link.
-		if (bMatched != true && bChkAutoMoveCookie != true && lShowtimeExplode.Count == 0) m_iAutoMatchingCnt = 0;
 
-		if (bMatched != true && bChkAutoMoveCookie != true && lShowtimeExplode.Count == 0 && m_iMoveCnt <= 0 && iGameEnd == 0) {
-			iGameEnd = 1;
-			StartCoroutine(BM_CoProcessGameEndRemoveSpecialCookie());
+		// At rest the chain ends, so the next match or item scores from the first link; with no
+		// moves left the game ends.
+		if (bMatched != true && bChkAutoMoveCookie != true && lShowtimeExplode.Count == 0) {
+			m_iAutoMatchingCnt = 0;
+			if (m_iMoveCnt <= 0 && iGameEnd == 0) {
+				iGameEnd = 1;
+				StartCoroutine(BM_CoProcessGameEndRemoveSpecialCookie());
+			}
 		}
 	}
 
