@@ -139,6 +139,13 @@ namespace UnityEngine
 
 		internal void DoAwake() { if (m_bAwoken) return; m_bAwoken = true; Call("Awake"); }
 
+		/// <summary>Awake once, then OnEnable if the behaviour is still live, enabled and active.</summary>
+		internal void DoAwakeAndEnable()
+		{
+			DoAwake();
+			if (enabled && !m_bDestroyed && gameObject.activeInHierarchy) Call("OnEnable");
+		}
+
 		internal override void OnEnabledChanged(bool bOn)
 		{
 			if (bOn) Call("OnEnable");
@@ -239,12 +246,7 @@ namespace UnityEngine
 			c.name = name;
 			m_lComponents.Add(c);
 			if (c is MonoBehaviour) Host.s_lBehaviours.Add((MonoBehaviour)(Component)c);
-			if (activeInHierarchy && !Host.s_bLoading && c is MonoBehaviour)
-			{
-				MonoBehaviour mb = (MonoBehaviour)(Component)c;
-				mb.DoAwake();
-				if (mb.enabled && !mb.m_bDestroyed) mb.Call("OnEnable");
-			}
+			if (activeInHierarchy && !Host.s_bLoading && c is MonoBehaviour) ((MonoBehaviour)(Component)c).DoAwakeAndEnable();
 			return c;
 		}
 
@@ -263,11 +265,7 @@ namespace UnityEngine
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
 				if (mb == null) continue;
-				if (bOn)
-				{
-					mb.DoAwake();
-					if (mb.enabled && activeInHierarchy) mb.Call("OnEnable");
-				}
+				if (bOn) mb.DoAwakeAndEnable();
 				else
 				{
 					if (mb.enabled) mb.Call("OnDisable");
@@ -397,8 +395,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in Behaviours())
 			{
 				if (!mb.gameObject.activeInHierarchy || mb.m_bAwoken) continue;
-				mb.DoAwake();
-				if (mb.enabled && mb.gameObject.activeInHierarchy) mb.Call("OnEnable");
+				mb.DoAwakeAndEnable();
 			}
 		}
 
