@@ -203,7 +203,7 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
 
 			BM_cTweenScale cTweenScale = new BM_cTweenScale();
 			TweenScale cScale;
-			cScale = (TweenScale)m_asBlockObj[iTileY, iTileX].atrLayer[iLayer].gameObject.AddComponent<TweenScale>();
+			cScale = m_asBlockObj[iTileY, iTileX].atrLayer[iLayer].gameObject.AddComponent<TweenScale>();
 			cTweenScale.BM_AddScalePingpong(cScale, m_asBlockObj[iTileY, iTileX].atrLayer[iLayer].gameObject, 1f, 1f, fScaleValue, fScaleValue, fDurTime);
 			
 			m_asBlockObj[iTileY, iTileX].asprrdrLayer[iLayer].sortingOrder = 
@@ -621,11 +621,11 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
 
 				// With zero stock of the pressed item, the buy popup opens instead of selecting
 				// the item. The popup flag stops it from opening twice.
-				if(iIndex == (int)0 && MonoSingleton<BM_cAppController>.Instance.sUserInfo.iSingleItem == 0 &&
+				if(iIndex == 0 && MonoSingleton<BM_cAppController>.Instance.sUserInfo.iSingleItem == 0 &&
 				   MonoSingleton<BM_cUI_Ingame>.Instance.bOpenItemPopup == false) {
 					MonoSingleton<BM_cUI_Ingame>.Instance.OpenItemBuyPopup(iIndex);
 				}
-				else if(iIndex == (int)1 && MonoSingleton<BM_cAppController>.Instance.sUserInfo.iCrossItem == 0 &&
+				else if(iIndex == 1 && MonoSingleton<BM_cAppController>.Instance.sUserInfo.iCrossItem == 0 &&
 				        MonoSingleton<BM_cUI_Ingame>.Instance.bOpenItemPopup == false) {
 					MonoSingleton<BM_cUI_Ingame>.Instance.OpenItemBuyPopup(iIndex);
 				}
@@ -633,7 +633,7 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
 					m_iItemState = 1;
 					m_iItemIndex = iIndex;
 					
-					StartCoroutine(BM_CoStartInGameEf((int) 93, null, -1, -1, (int) v3Pos.x, (int) v3Pos.y, 0, 0, 0, 0));
+					StartCoroutine(BM_CoStartInGameEf(93, null, -1, -1, (int) v3Pos.x, (int) v3Pos.y, 0, 0, 0, 0));
 					
 					if(m_goBgBlack.activeInHierarchy != true) {
 						m_goBgBlack.SetActive(true);				
@@ -646,7 +646,7 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
 					if(m_goItemUseText.activeInHierarchy != true) {
 						m_goItemUseText.SetActive(true);
 
-						if(iIndex == (int)0){
+						if(iIndex == 0){
 							m_goItemUseText.transform.GetChild(0).GetComponent<UILabel>().text = MonoSingleton<BM_cAppController>.Instance.GetLangString((int)ELANG_STRING.STR_INGAME_ITEM_USE_1);
 						}
 						else {
@@ -660,13 +660,13 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
 		// other item's button does nothing.
 		case 1: //Cancel
 			switch (iIndex) {
-			case (int) 0:
-				if (m_iItemIndex == (int) 0) {
+			case 0:
+				if (m_iItemIndex == 0) {
 					BM_ItemShowEfDestoryFnCombine();
 				}
 				break;
-			case (int) 1:
-				if (m_iItemIndex == (int) 1) {
+			case 1:
+				if (m_iItemIndex == 1) {
 					BM_ItemShowEfDestoryFnCombine();
 				}
 				break;
@@ -688,12 +688,12 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
 		}
 		
 		switch (m_iItemIndex) {
-		case (int) 0:
-			MonoSingleton<BM_cUI_Ingame>.Instance.SetItemCount((int) 0, (MonoSingleton<BM_cAppController>.Instance.sUserInfo.iSingleItem -= 1));
+		case 0:
+			MonoSingleton<BM_cUI_Ingame>.Instance.SetItemCount(0, (MonoSingleton<BM_cAppController>.Instance.sUserInfo.iSingleItem -= 1));
 			break;
 
-		case (int) 1:
-			MonoSingleton<BM_cUI_Ingame>.Instance.SetItemCount((int) 1, (MonoSingleton<BM_cAppController>.Instance.sUserInfo.iCrossItem -= 1));
+		case 1:
+			MonoSingleton<BM_cUI_Ingame>.Instance.SetItemCount(1, (MonoSingleton<BM_cAppController>.Instance.sUserInfo.iCrossItem -= 1));
 			break;
 		}
 
@@ -716,18 +716,18 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
 			int iPosX, iPosY;
 			
 			switch (m_iItemIndex) {
-			case (int) 0:
+			case 0:
 				iPosX = iTileX * TILE_SIZE;
 				iPosY = -iTileY * TILE_SIZE;
 
-				StartCoroutine(BM_CoStartInGameEf((int) 91, null, iTileY, iTileX, iPosX, iPosY, 0, 1f, 0, 0));
+				StartCoroutine(BM_CoStartInGameEf(91, null, iTileY, iTileX, iPosX, iPosY, 0, 1f, 0, 0));
 				MonoSingleton<BM_cAppController>.Instance.BM_PlaySoundEf((int)BM_E_SOUND_EFFECT.nItemBomb, 0.5f);
 				break;
-			case (int) 1:
+			case 1:
 				iPosX = iTileX * TILE_SIZE;
 				iPosY = -iTileY * TILE_SIZE;
 				
-				StartCoroutine(BM_CoStartInGameEf((int) 92, null, iTileY, iTileX, iPosX, iPosY, 0, 1f, 0, 0));
+				StartCoroutine(BM_CoStartInGameEf(92, null, iTileY, iTileX, iPosX, iPosY, 0, 1f, 0, 0));
 				MonoSingleton<BM_cAppController>.Instance.BM_PlaySoundEf((int)BM_E_SOUND_EFFECT.nItemBooster, 1f);
 				break;
 			}      
@@ -763,7 +763,7 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController> {
 		}
 		// The warning fires only when the count lands exactly on 5. A change that jumps past 5,
 		// such as 6 minus 2, shows no popup.
-		if (m_iMoveCnt == (int) 5) {
+		if (m_iMoveCnt == 5) {
 			MonoSingleton<BM_cUI_Ingame>.Instance.BM_CallCountdownPopup();
 		}
 		return;

@@ -98,7 +98,7 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController>
                 {
                     // Any match among the source cookie's straight and two side directions is
                     // enough.
-                    if (iOppSideDir == arriDestDir[(int)TDir])
+                    if (iOppSideDir == arriDestDir[TDir])
                         return true;
                 }
                 // A moving cookie that does not point here settles the answer as false, and the
@@ -204,7 +204,6 @@ public partial class BM_cGameController : MonoSingleton<BM_cGameController>
         // lifetime and runs per-effect follow-up logic such as tweens, item resolution and storing
         // the object on its owner. nTarIdx2 and nTarIdx1 are the target row and column, and -1
         // means no target.
-        float fDelayTime = 0;
         //¹ß·Î½ôµÊ ¼öÁ¤
         if (fWaitTime > 0)
         {

@@ -48,13 +48,12 @@ public class BM_cGooglePlusShare : BM_cButtonBase
             else if (sendTask.IsCompleted)
             {
                 // Each returned invitation id is logged. An empty list logs nothing.
-                var result = sendTask.Result;
                 foreach (string id in sendTask.Result.InvitationIds)
                 {
                     Debug.Log("SendInvite: Invite code: " + id);
                 }
             }
-        });;
+        });
     }
 
     protected override void pressButton()

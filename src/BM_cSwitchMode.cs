@@ -62,8 +62,6 @@ public class BM_cSwitchMode : BM_cButtonBase
     /// </summary>
     public IEnumerator SwitchBtnAction(bool bActive)
     {
-        bool bToggle = true;
-
         //애니메이션이 출력중이라면 해당애니 정지 및 스케일 초기화
         if (goButtonImg.GetComponent<Animation>().IsPlaying("Button_Ani"))
         {
