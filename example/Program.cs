@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// The start. Steps come from the command line or standard input (for example: lobby, click
 /// Button_Shop, back, ingame, touch 3 4, move 3 4 3 5, item 0, frames 30, show); with none it walks
-/// through every job once.
+/// through every feature once.
 /// </summary>
 public static class Program
 {
@@ -20,7 +20,7 @@ public static class Program
 	}
 }
 
-/// <summary>One short walk through every job.</summary>
+/// <summary>One short walk through every feature.</summary>
 public static class BM_Walk
 {
 	public const string Steps =
